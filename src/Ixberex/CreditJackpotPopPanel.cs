@@ -39,6 +39,7 @@ namespace Ixberex
                 {
                     attendersNum = 1;
                 }
+                m_Reward = pt / attendersNum;
 
                 m_TxtPt.text = pt.ToString();
                 m_TxtMan.text = attendersNum.ToString();
@@ -48,8 +49,7 @@ namespace Ixberex
 
         void OnClickBack()
         {
-            // Nothing is submitted unless m_Reward is positive. This panel leaves m_Reward at
-            // zero.
+            // Nothing is submitted unless m_Reward is positive.
             if (m_Reward > 0)
             {
                 TSingleton<CreditServerMgr>.S.MissionSubmit("daily_bigbonus", m_Reward);

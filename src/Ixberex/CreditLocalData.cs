@@ -154,8 +154,9 @@ namespace Ixberex
 
 
         /// <summary>
-        /// Clears the per-day counters and refills the draw allowance from DAILY_DRAW_LIMIT.
-        /// drawData and taskData must already exist, so InitWithEmptyData creates them first.
+        /// Clears the per-day counters and refills the draw allowance from DAILY_DRAW_LIMIT and the
+        /// wheel chances. drawData, taskData and wheelData must already exist, so InitWithEmptyData
+        /// creates them first.
         /// </summary>
         public void ResetDailyParams()
         {
@@ -163,6 +164,7 @@ namespace Ixberex
             popBonusCount = dropBonusCount = bonusCount = 0;
             drawData.dailyCount = TDCreditConstTable.GetKeyInt("DAILY_DRAW_LIMIT");
             taskData.ResetTask();
+            wheelData.ResetWheel();
             SetDataDirty();
         }
 

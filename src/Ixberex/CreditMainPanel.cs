@@ -85,9 +85,9 @@ namespace Ixberex
         }
         private void OnClickMoreAd()
         {
-            // The bonus ad is offered only while bonusCount is above zero; at zero the player gets
-            // the come-back-tomorrow message instead.
-            if (DataClassHandler<CreditLocalData>.data.bonusCount > 0)
+            // The bonus ad is offered only while today's bonusCount is below the daily limit; at the
+            // limit the player gets the come-back-tomorrow message instead.
+            if (DataClassHandler<CreditLocalData>.data.bonusCount < TDCreditConstTable.GetKeyInt("DAILY_BONUS_AD_LIMIT"))
             {
                 AdDisplayer.Builder().SetOnAdShowResultCallback(OnAdFinishedEvent).SetForceShow(true).SetPlacementID("MainReward").Show("CreditBonusReward");
             }

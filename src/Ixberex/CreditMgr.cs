@@ -176,6 +176,15 @@ namespace Ixberex
             UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditInvitationPanel, null, "CreditPanels_Common/CreditInvitationPanel/CreditInvitationPanel", true);
             UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditGetInvitationPanel, null, "CreditPanels_Common/CreditGetInvitationPanel/CreditGetInvitationPanel", true);
             UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditPopPrizePanel, null, "CreditPanels_Common/CreditPopPrizePanel/CreditPopPrizePanel", true);
+            UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditTopEntryPanel, null, "CreditPanels_Common/CreditTopEntryPanel/CreditTopEntryPanel", true);
+            UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditMainPanel, null, "CreditPanels_Common/CreditMainPanel/CreditMainPanel", true);
+            UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditLoginPanel, null, "CreditPanels_Common/CreditLoginPanel/CreditLoginPanel", true);
+            UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditWheelPanel, null, "CreditPanels_Common/CreditWheelPanel/CreditWheelPanel", true);
+            UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditJackpotPanel, null, "CreditPanels_Common/CreditJackpotPanel/CreditJackpotPanel", true);
+            UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditJackpotRulePanel, null, "CreditPanels_Common/CreditJackpotRulePanel/CreditJackpotRulePanel", true);
+            UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditJackpotPopPanel, null, "CreditPanels_Common/CreditJackpotPopPanel/CreditJackpotPopPanel", true);
+            UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditAchievementPanel, null, "CreditPanels_Common/CreditAchievementPanel/CreditAchievementPanel", true);
+            UIDataTable.AddPanelData<CreditUI>(CreditUI.CreditWithdrawConfirmPanel, null, "CreditPanels_Common/CreditWithdrawConfirmPanel/CreditWithdrawConfirmPanel", true);
         }
 
         private void RegisterCreditsPanel_Blue()

@@ -48,7 +48,7 @@ namespace Ixberex
         public void Init()
         {
             m_Headers.Add("Content-Encoding", "gzip");
-
+            FetchWithdrawState();
         }
 
         private void FetchWithdrawState()

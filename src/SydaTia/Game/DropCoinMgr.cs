@@ -32,7 +32,7 @@ public class DropCoinMgr : TSingleton<DropCoinMgr>
 
     public void AddDropGetCount(WorldUI_PopCoin coin)
     {
-        CreditLocalData.data.DoDropBonus();
+        DataClassHandler<CreditLocalData>.data.DoDropBonus();
 
         if (m_Coins.Contains(coin))
         {
@@ -41,7 +41,7 @@ public class DropCoinMgr : TSingleton<DropCoinMgr>
 
         // Once the daily total reaches DAILY_DROP_COUNT, drops stop and any coins still shown are
         // hidden.
-        if(CreditLocalData.data.dropBonusCount >= m_DropMaxCount)
+        if(DataClassHandler<CreditLocalData>.data.dropBonusCount >= m_DropMaxCount)
             OnDropMax(0);
     }
     

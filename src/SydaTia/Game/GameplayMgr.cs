@@ -56,7 +56,7 @@ public class GameplayMgr : TMonoSingleton<GameplayMgr>
 
         // With no stored userId, startup stops at the login panel, and the remaining setup runs
         // from LoginCallBack.
-        if (string.IsNullOrEmpty(CreditLocalData.data.userId))
+        if (string.IsNullOrEmpty(DataClassHandler<CreditLocalData>.data.userId))
         {
             CreditLoginPanel.OnLoginCallBack += LoginCallBack;
             
@@ -93,8 +93,8 @@ public class GameplayMgr : TMonoSingleton<GameplayMgr>
         if (isWxLogin)
         {
             // Copied from PlayerPrefs and marked dirty so it is saved with the credit data.
-            CreditLocalData.data.wechatId = PlayerPrefs.GetString("wxid_temp_save_key");
-            CreditLocalData.data.SetDataDirty();
+            DataClassHandler<CreditLocalData>.data.wechatId = PlayerPrefs.GetString("wxid_temp_save_key");
+            DataClassHandler<CreditLocalData>.data.SetDataDirty();
         }
         InitGamePool();
         InitAudio();

@@ -7,7 +7,7 @@ namespace SydaTia.Game
 {
     /// <summary>
     /// Reward pop-up. Args: [0] type name, [1] amount text, [2] bool to show the double button, [3]
-    /// mission id, [4] double record id, [5] icon sprite name (Coin only).
+    /// mission id, [4] double record id, [5] icon sprite name (Item only).
     /// </summary>
     public class GetPropertyPanel:AbstractAnimPanel
     {
@@ -120,7 +120,7 @@ namespace SydaTia.Game
                 {
                     switch (m_Type)
                     {
-                        case PropertyType.Coin:
+                        case PropertyType.Item:
                             m_IconName = args[5].ToString(); // 物体道具，精灵名
                             m_ImgIcons[index].sprite= FindSprite(m_IconName);
                             m_ImgIcons[index].SetNativeSize();

@@ -79,9 +79,9 @@ namespace SydaTia.Game
                 return;
             }
 			
-			if (CreditLocalData.data.GetPts() >= GoldPrice)
+			if (DataClassHandler<CreditLocalData>.data.GetPts() >= GoldPrice)
 			{
-				CreditLocalData.data.SetPtCount(CreditLocalData.data.GetPts() - GoldPrice);
+				DataClassHandler<CreditLocalData>.data.SetPtCount(DataClassHandler<CreditLocalData>.data.GetPts() - GoldPrice);
 				ClickButton();
 			}
 			else

@@ -1,0 +1,6 @@
+namespace Ixberex
+{
+    public class CreditAchieveItemBase : CreditTaskItemBase
+    {
+    }
+}

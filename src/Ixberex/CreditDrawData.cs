@@ -1,0 +1,7 @@
+namespace Ixberex
+{
+    public class CreditDrawData : DataDirtyHandler
+    {
+        public int dailyCount;
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Ixberex
+{
+    // One sign-in day: its reward, whether it is signed, and whether it is today's.
+    public class CreditSignItemBase : MonoBehaviour
+    {
+        [SerializeField] private Text m_TxtDay;
+        [SerializeField] private Text m_TxtReward;
+        [SerializeField] private GameObject m_ObjSigned;
+        [SerializeField] private GameObject m_ObjToday;
+
+        public void SetView(int index)
+        {
+            CreditSignData signData = DataClassHandler<CreditLocalData>.data.signData;
+            // Today's day is the next one to sign, or the one signed today.
+            int today = signData.isGetDaily() ? signData.signId - 1 : signData.signId;
+            m_TxtDay.text = TDCreditLanguageTable.GetFormat("sign_day", index + 1);
+            m_TxtReward.text = TDCreditSignTable.dataList[index].reward.ToString();
+            m_ObjSigned.SetActive(index < signData.signId);
+            m_ObjToday.SetActive(index == today);
+            if (index == today)
+            {
+                TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditTaskTrigger, CreditTaskType.CheckSign);
+            }
+        }
+    }
+}
