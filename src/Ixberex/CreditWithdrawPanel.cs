@@ -38,7 +38,7 @@ namespace Ixberex
             {
                 GameObject obj = Instantiate(m_ItemBase.gameObject, m_TrsContent);
                 obj.SetActive(true);
-                obj.GetComponentInChildren<Text>().text = TDCreditLanguageTable.GetFormat("withdraw_item", item.text, item.cash, item.needPt);
+                obj.GetComponentInChildren<Text>().text = TDCreditLanguageTable.GetFormat("withdraw_item", item.cash, item.needPt);
                 obj.GetComponent<Button>().onClick.AddListener(() => OnClickItem(item));
                 m_ObjItems.Add(obj);
             }

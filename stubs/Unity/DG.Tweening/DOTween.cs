@@ -1,7 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens and sequences that EngineHost.Frame advances through DOTween.Tick.
 using System;
 using System.Collections.Generic;
-using DG.Tweening.Core;
 using UnityEngine;
 
 namespace DG.Tweening
