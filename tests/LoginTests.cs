@@ -22,3 +22,22 @@ public class LoginTests
         Assert.Null(Play.Panel<CreditLoginPanel>(CreditUI.CreditLoginPanel));
     }
 }
+
+public class ReturningTests
+{
+    public void FirstRun()
+    {
+        Play.StartAsGuest();
+        Play.Frames(5);
+        Ixberex.DataClassHandler<CreditLocalData>.Save(true);
+    }
+
+    [Fact]
+    public void SavedUserSkipsTheLogin()
+    {
+        if (Fresh.Outside(nameof(FirstRun))) return;
+        Play.Start();
+        Assert.Null(Play.Panel<CreditLoginPanel>(CreditUI.CreditLoginPanel));
+        Play.Until(() => Play.Panel<MainPanel>(UIID.MainPanel) != null);
+    }
+}

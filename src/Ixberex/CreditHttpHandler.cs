@@ -20,7 +20,8 @@ namespace Ixberex
 
         public void RegisterGuest(Action<CreditHttpPortData.UserDataReceive> callback)
         {
-            Send("POST", "user/register_guest", new { app = CreditHttpConfig.remoteConfAppName }, callback);
+            // A WeChat sign-in saves its id before the registration, and the account keeps it.
+            Send("POST", "user/register_guest", new { app = CreditHttpConfig.remoteConfAppName, wechat_openid = UnityEngine.PlayerPrefs.GetString("wxid_temp_save_key") }, callback);
         }
 
         public void BindSocial(string appId, string userId, string code, string platform, Action<CreditHttpPortData.UserDataReceive> callback)

@@ -182,7 +182,7 @@ namespace CreditServerStandIn
                     return UserReply(known, false);
                 }
                 int n = m_Users.Count + 1;
-                User created = new User() { id = (10000 + n).ToString(), name = "游客" + n, device_id = Arg("device_id"), invitation_code = (100000 + n * 37).ToString() };
+                User created = new User() { id = (10000 + n).ToString(), name = "游客" + n, device_id = Arg("device_id"), wechat_openid = Arg("wechat_openid"), invitation_code = (100000 + n * 37).ToString() };
                 m_Users.Add(created);
                 return UserReply(created, true);
             }

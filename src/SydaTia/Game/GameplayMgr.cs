@@ -79,7 +79,7 @@ public class GameplayMgr : TMonoSingleton<GameplayMgr>
             CheckTimeReward();
         }
         
-        // Reached only when a userId exists, because the login branch returns before this line.
+        // The login branch returns before this line; LoginCallBack registers the back key on that path.
         TSingleton<EventSystem>.S.Register(EngineEventID.BackKeyDown,OnBackKeyDownEvent);
     }
 
@@ -106,6 +106,7 @@ public class GameplayMgr : TMonoSingleton<GameplayMgr>
         TSingleton<MergeMgr>.S.Init();
         TSingleton<DropCoinMgr>.S.Init();
         CheckTimeReward();
+        TSingleton<EventSystem>.S.Register(EngineEventID.BackKeyDown,OnBackKeyDownEvent);
     }   
     
     private void InitAudio()
