@@ -1,13 +1,17 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using Ixberex;
 using SydaTia.Game;
 using UnityEngine;
+using UnityEngine.UI;
 
 // The example host does the engine's part: a data folder, one object with the start component, and frames in real
 // time until the game quits, the input ends or the given number of seconds has passed.
-// Usage: Example [seconds] [data folder]; typed lines: "back" presses the back key, "quit" ends.
+// Usage: Example [seconds] [data folder]; typed lines: "back" presses the back key, "tap NAME" taps the top-most
+// button or toggle of that name (e.g. "tap m_ToggleAgree", "tap m_BtnTouristLogin"), "quit" ends.
 public static class Program
 {
     public static void Main(string[] args)
@@ -27,6 +31,11 @@ public static class Program
                 {
                     EngineHost.PressKey(KeyCode.Escape);
                 }
+                else if (line.StartsWith("tap "))
+                {
+                    string name = line.Substring(4);
+                    EngineHost.Post(() => Tap(name));
+                }
             }
             inputEnded = true;
         }) { IsBackground = true }.Start();
@@ -41,5 +50,22 @@ public static class Program
             last = now;
         }
         EngineHost.SendQuit();
+    }
+
+    static void Tap(string name)
+    {
+        Selectable target = UIMgr.S.uiRoot.GetComponentsInChildren<Selectable>(false).LastOrDefault(s => s.name == name);
+        if (target is Button button)
+        {
+            button.onClick.Invoke();
+        }
+        else if (target is Toggle toggle)
+        {
+            toggle.isOn = !toggle.isOn;
+        }
+        else
+        {
+            Console.WriteLine("Nothing to tap: " + name);
+        }
     }
 }

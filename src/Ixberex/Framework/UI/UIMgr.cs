@@ -140,6 +140,7 @@ namespace Ixberex
             GameObject obj = Instantiate(prefab, uiRoot.panelRoot);
             AbstractPanel panel = obj.GetComponent<AbstractPanel>();
             panel.m_Key = key;
+            Log.i("UIMgr: opened " + path);
             return panel;
         }
 
