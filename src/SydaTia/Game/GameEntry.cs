@@ -23,6 +23,8 @@ namespace SydaTia.Game
             }
             UIDataTable.AddPanelData(EngineUI.MaskPanel, null, "UI/Panels/MaskPanel", true);
             TMonoSingleton<CreditMgr>.S.RegisterPanels();
+            // The tips' pools: a pooled TipsBack hears the back key before GameplayMgr offers to quit.
+            TSingleton<TipsMgr>.S.InitTipsPool();
 
             GameObject rig = new GameObject("GameCamMgr");
             GameObject cam = new GameObject("Camera");
