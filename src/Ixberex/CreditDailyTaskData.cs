@@ -34,14 +34,16 @@ namespace Ixberex
             return m_DailyMap;
         }
 
+        // The first call (CreditTaskMgr.Init, at the start) only starts the handlers; a later one is the jackpot's join.
         public void StartTasks()
         {
+            lstRecorders.ForEach(p => p.StartHandler());
             if (!m_Started)
             {
                 m_Started = true;
                 TSingleton<EventSystem>.S.Register(CreditEventID.OnCreditTaskTrigger, OnCheckSign);
+                return;
             }
-            lstRecorders.ForEach(p => p.StartHandler());
             isJoined = true;
             if (!isAttender)
             {

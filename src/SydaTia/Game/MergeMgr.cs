@@ -33,6 +33,7 @@ namespace SydaTia.Game
         {
             UIMgr.S.OpenPanel(UIID.GamingPanel);
             UIMgr.S.OpenPanel(UIID.MainPanel);
+            TMonoSingleton<CreditMgr>.S.ShowEntryUI();
             foreach (var slotData in data.slots)
             {
                 var slot = m_Container.dictAllSlots[slotData.slotIndex];
