@@ -14,9 +14,10 @@ public class DropCoinMgr : TSingleton<DropCoinMgr>
 
     public void Init()
     {
-       // A repeating timer drops one coin every DAILY_DROP_DELAY.
-       m_DropTimer = TMonoSingleton<Timer>.S.Post2Scale(OnDropCoin, TDCreditConstTable.GetKeyInt("DAILY_DROP_DELAY"), -1);
        m_DropMaxCount = TDCreditConstTable.GetKeyInt("DAILY_DROP_COUNT");  
+       // A repeating timer drops one coin every DAILY_DROP_DELAY, until the day's count is taken.
+       if (DataClassHandler<CreditLocalData>.data.dropBonusCount < m_DropMaxCount)
+           m_DropTimer = TMonoSingleton<Timer>.S.Post2Scale(OnDropCoin, TDCreditConstTable.GetKeyInt("DAILY_DROP_DELAY"), -1);
     }
 
     private void OnDropCoin(int count)
