@@ -9,27 +9,16 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
+using static Play;
+
 public class BoardTests
 {
     static PlayerInfoData Data => DataClassHandler<PlayerInfoData>.data;
     static MainPanel Main => Play.Panel<MainPanel>(UIID.MainPanel);
     static GamingPanel Board => Play.Panel<GamingPanel>(UIID.GamingPanel);
-    static DragnDropSlot Slot(int i) => Play.Get<DragnDropContainer>(Board, "m_Container").dictAllSlots[i];
     static string Levels => string.Join(",", Enumerable.Range(0, 12).Select(i => Play.Text(Slot(i), "m_TxtLvl")));
     static string Gas => PlayerInfoMgr.GetGasCount().ToString();
     static void Buy() => Play.Get<Button>(Main, "m_BtnBuy").onClick.Invoke();
-    static bool Shown(object owner, string field) => Play.Get<Component>(owner, field).gameObject.activeSelf;
-
-    static string Toast() => Play.Text(Play.Get<List<TipsBase>>(Play.Panel<TipsMsgPanel>(UIID.TipsMsgPanel), "m_TipsBase").Last(), "m_TxtSum");
-
-    static void Drag(int from, GameObject to, int frames = 5)
-    {
-        var e = new PointerEventData();
-        Slot(from).OnPointerDown(e);
-        e.pointerEnter = to;
-        Slot(from).OnPointerUp(e);
-        Play.Frames(frames);
-    }
 
     public void PlayBoard()
     {
@@ -169,12 +158,7 @@ public class BoardTests
         Assert.All(Eggs(), e => Assert.Contains(e, new long[] { 10, 20, 50, 100 }));
     }
 
-    static List<long> Eggs()
-    {
-        var records = Play.Get<System.Collections.IList>(Fresh.Server, "m_Records");
-        return Enumerable.Range(0, records.Count).Select(i => records[i])
-            .Where(r => Play.Get<string>(r, "mission_id") == "egg").Select(r => Play.Get<long>(r, "coin_delta")).ToList();
-    }
+    static List<long> Eggs() => Records("egg").Select(r => Get<long>(r, "coin_delta")).ToList();
 
     class Probe : BaseComponent
     {
@@ -247,11 +231,8 @@ public class BoardTests
         EntityMgr.S.Tick(0.1f);
         Assert.Equal((0, 1, "td"), (e1.EntityID, e2.EntityID, probe.log));
 
-        var log = new StringWriter();
-        var stdout = Console.Out;
-        Console.SetOut(log);
+        var log = Play.Log();
         DotMgr.S.CustEvent("merge", "lv2");
-        Console.SetOut(stdout);
         Assert.Contains("merge: lv2", log.ToString());
     }
 

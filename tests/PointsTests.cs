@@ -10,6 +10,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+using static Play;
+
 public class PointsTests
 {
     static CreditLocalData Data => DataClassHandler<CreditLocalData>.data;
@@ -27,46 +29,17 @@ public class PointsTests
         return JsonMapper.ToObject(new HttpClient().Send(request).Content.ReadAsStringAsync().Result)["data"];
     }
 
-    // The server's records of one mission.
-    static List<object> Records(string missionId)
-    {
-        return Play.Get<System.Collections.IEnumerable>(Fresh.Server, "m_Records").Cast<object>()
-            .Where(p => Play.Get<string>(p, "mission_id") == missionId).ToList();
-    }
-
-    static string Toast()
-    {
-        var tips = Play.Get<List<TipsBase>>(Play.Panel<TipsMsgPanel>(UIID.TipsMsgPanel), "m_TipsBase");
-        return Play.Text(tips.Last(), "m_TxtSum");
-    }
-
-    // A first start, once the replies to the new account's initial_coin and withdraw info are in.
-    static void StartAsGuest()
-    {
-        Play.StartAsGuest();
-        Play.Until(() => Data.achievementData.lstRecorders[0].progress > 0 && Data.withdrawData.lstItems[0].missionId != null);
-    }
-
     static MyInfoPanel OpenMyInfo()
     {
         Play.Tap(Play.Panel<MainPanel>(UIID.MainPanel), "m_BtnMine");
         return Play.Panel<MyInfoPanel>(UIID.MyInfoPanel);
     }
 
-    // From here on, what the game prints (pages opened, ad view shown or hidden, shares, errors).
-    static StringWriter Log()
-    {
-        var log = new StringWriter();
-        System.Console.SetOut(log);
-        System.Console.SetError(log);
-        return log;
-    }
-
     [Fact]
     public void MyInfoAndSettings()
     {
         if (Fresh.Outside()) return;
-        StartAsGuest();
+        Play.StartAsGuest();
         TMonoSingleton<CreditMgr>.S.AddCreditsToken(15000);
         var info = OpenMyInfo();
         Assert.Equal("15000", Play.Text(info, "m_TxtCoins"));
@@ -95,7 +68,7 @@ public class PointsTests
     {
         if (Fresh.Outside()) return;
         JsonData friend = Post("user/register_guest", "{}");
-        StartAsGuest();
+        Play.StartAsGuest();
         var info = OpenMyInfo();
         Play.Tap(info, "m_BtnGetInvite");
         Play.Tap(Enter, "m_BtnConfirm");
@@ -126,7 +99,7 @@ public class PointsTests
 
     public void FirstRun()
     {
-        StartAsGuest();
+        Play.StartAsGuest();
         Post("mission/submit", $"{{\"user_id\":\"{Data.userId}\",\"mission_id\":\"wheel\",\"bonus\":5000,\"cost\":0,\"multiple\":1}}");
         DataClassHandler<CreditLocalData>.Save(true);
     }
@@ -172,7 +145,7 @@ public class PointsTests
     public void WithdrawalRefusedWhenCoinsAreShort()
     {
         if (Fresh.Outside()) return;
-        StartAsGuest();
+        Play.StartAsGuest();
         TMonoSingleton<CreditMgr>.S.AddCreditsToken(5000);
         var panel = OpenWithdraw();
         Choose(panel, 0);
@@ -199,7 +172,7 @@ public class PointsTests
     public void PointsArea()
     {
         if (Fresh.Outside()) return;
-        StartAsGuest();
+        Play.StartAsGuest();
         var main = OpenPointsArea();
         Assert.Equal("用户1", Play.Text(main, "m_TxtName"));
         int limit = TDCreditConstTable.GetKeyInt("DAILY_BONUS_AD_LIMIT");
@@ -230,7 +203,7 @@ public class PointsTests
     public void WheelSpendsChancesAndPaysThroughTheServer()
     {
         if (Fresh.Outside()) return;
-        StartAsGuest();
+        Play.StartAsGuest();
         Play.Tap(OpenPointsArea(), "m_BtnWheel");
         var wheel = Play.Panel<CreditWheelPanel>(CreditUI.CreditWheelPanel);
         Assert.Equal("10", Play.Text(wheel, "m_TxtWheelCount"));
@@ -253,7 +226,7 @@ public class PointsTests
     public void Jackpot()
     {
         if (Fresh.Outside()) return;
-        StartAsGuest();
+        Play.StartAsGuest();
         var main = OpenPointsArea();
         Play.Tap(main, "m_BtnJackpot");
         var jackpot = Play.Panel<CreditJackpotPanel>(CreditUI.CreditJackpotPanel);
@@ -286,7 +259,7 @@ public class PointsTests
     public void ServerQueriesAndSavingOnFocusLossAndQuit()
     {
         if (Fresh.Outside()) return;
-        StartAsGuest();
+        Play.StartAsGuest();
         string file = Path.Combine(Fresh.DataPath, "CreditLocalData.json");
         Func<string> saved = () => File.Exists(file) ? File.ReadAllText(file) : "";
         TMonoSingleton<CreditMgr>.S.AddCreditsToken(700);

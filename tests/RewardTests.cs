@@ -5,13 +5,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+using static Play;
+
 public class RewardTests
 {
     static MainPanel Main => Play.Panel<MainPanel>(UIID.MainPanel);
     static GetPropertyPanel Reward => Play.Panel<GetPropertyPanel>(UIID.GetPropertyPanel);
-
-    static bool Shown(object owner, string field) =>
-        (Play.Get<object>(owner, field) is GameObject o ? o : Play.Get<Component>(owner, field).gameObject).activeSelf;
 
     static CreditTaskItemBase[] Rows(CreditTaskPanel panel, string group) =>
         Play.Get<System.Collections.Generic.List<CreditTaskItemBase>>(Play.Get<object>(panel, group), "m_Items").ToArray();
@@ -27,22 +26,8 @@ public class RewardTests
         Play.Tap(Main, "m_BtnBuy");
     }
 
-    static void Drag(int from, int to)
-    {
-        var slots = Play.Get<DragnDropContainer>(Play.Panel<GamingPanel>(UIID.GamingPanel), "m_Container").dictAllSlots;
-        var e = new UnityEngine.EventSystems.PointerEventData();
-        slots[from].OnPointerDown(e);
-        e.pointerEnter = slots[to].gameObject;
-        slots[from].OnPointerUp(e);
-        Play.Frames(5);
-    }
+    static void Drag(int from, int to) => Play.Drag(from, Slot(to).gameObject);
 
-    // The new guest's initial_coin reply lands first, so a late one can't reset the points shown.
-    static void Login()
-    {
-        Play.StartAsGuest();
-        Play.Until(() => DataClassHandler<CreditLocalData>.data.achievementData.GetAchieveRecorder(1).progress == 1);
-    }
 
     static void CloseReward()
     {
@@ -55,7 +40,7 @@ public class RewardTests
     public void SignPaysThenExtraSignAfterAd()
     {
         if (Fresh.Outside()) return;
-        Login();
+        Play.StartAsGuest();
         Play.Tap(Main, "m_BtnSign");
         var sign = Play.Panel<CreditSignPanel>(CreditUI.CreditSignPanel);
         var days = sign.GetComponentsInChildren<CreditSignItemBase>();
@@ -83,7 +68,7 @@ public class RewardTests
     public void TasksCountMergesAndBuysAndPayOnClaim()
     {
         if (Fresh.Outside()) return;
-        Login();
+        Play.StartAsGuest();
         Play.Tap(Main, "m_BtnTask");
         var tasks = Play.Panel<CreditTaskPanel>(CreditUI.CreditTaskPanel);
         Assert.Equal(new[] { "合并小猪10次", "购买小猪10次" }, Rows(tasks, "m_GroupDaily").Select(r => Play.Text(r, "m_TxtTitle")));
@@ -121,7 +106,7 @@ public class RewardTests
 
     public void TakeTheDaysDroppedCoins()
     {
-        Login();
+        Play.StartAsGuest();
         int paid = 0;
         float last = Time.time;
         for (int i = 0; i < 5; i++)
@@ -168,7 +153,7 @@ public class RewardTests
     public void RewardPanelDoublesItemsOnceThroughTheServerAndGasLocally()
     {
         if (Fresh.Outside()) return;
-        Login();
+        Play.StartAsGuest();
         for (int i = 0; i < 4; i++)
         {
             Buy();
@@ -207,7 +192,7 @@ public class RewardTests
     // The server holds a claim of achieve_1 that the saved data does not know.
     public void ClaimedElsewhere()
     {
-        Login();
+        Play.StartAsGuest();
         string url = System.Environment.GetEnvironmentVariable("CREDIT_SERVER_URL") + "mission/submit?bonus=0&cost=0&multiple=1";
         new System.Net.Http.HttpClient().GetStringAsync(url + "&mission_id=achieve_1&user_id=" + DataClassHandler<CreditLocalData>.data.userId).Wait();
         EngineHost.SendQuit();
@@ -229,7 +214,7 @@ public class RewardTests
     public void PrizePopUpCoinPaysAndCloses()
     {
         if (Fresh.Outside()) return;
-        Login();
+        Play.StartAsGuest();
         UIMgr.S.OpenTopPanel(CreditUI.CreditPopPrizePanel); // nothing in the game opens it
         var prize = Play.Panel<CreditPopPrizePanel>(CreditUI.CreditPopPrizePanel);
         Play.Frames(3);

@@ -129,12 +129,9 @@ public class StartTests
     public void MainScreenExtras()
     {
         if (Fresh.Outside(nameof(SoundOffRun))) return;
-        var console = Console.Out;
-        var log = new System.IO.StringWriter();
-        Console.SetOut(log);
+        var log = Play.Log();
         Play.Start();
         Play.Tap(Play.Panel<SplashPanel>(UIID.SplashPanel), "m_BtnClose");
-        Console.SetOut(console);
         Assert.Contains("show view SplashMixView", log.ToString());
         Assert.Contains("hide view SplashMixView", log.ToString());
         var main = Play.Panel<MainPanel>(UIID.MainPanel);
