@@ -36,10 +36,9 @@ public class RewardTests
         Play.Until(() => Reward == null);
     }
 
-    [Fact]
-    public void SignPaysThenExtraSignAfterAd()
+    // The first day's sign and extra sign, then as if the seventh sign was taken yesterday.
+    public void SignTheFirstWeek()
     {
-        if (Fresh.Outside()) return;
         Play.StartAsGuest();
         Play.Tap(Main, "m_BtnSign");
         var sign = Play.Panel<CreditSignPanel>(CreditUI.CreditSignPanel);
@@ -48,6 +47,7 @@ public class RewardTests
         Assert.Equal("700", Play.Text(days[6], "m_TxtReward"));
         Assert.True(Play.Get<GameObject>(days[0], "m_ObjToday").activeSelf);
         Assert.Equal("奖励", Play.Text(sign, "m_TxtBtnName"));
+        Assert.False(Shown(Main, "m_ObjRedpointTask"));
 
         Play.Tap(sign, "m_BtnSign");
         Play.Until(() => Reward != null);
@@ -62,6 +62,37 @@ public class RewardTests
         Assert.Equal("金币: 300", Play.Text(Main, "m_TxtCoins"));
         Assert.False(Play.Get<Button>(sign, "m_BtnSign").interactable);
         Assert.False(Shown(Main, "m_BtnSign"));
+        Assert.False(Shown(Main, "m_ObjRedpointTask"));
+
+        var signData = DataClassHandler<CreditLocalData>.data.signData;
+        signData.signId = 7;
+        signData.passDay = signData.GetPassDay() - 1;
+        signData.SetDataDirty();
+        DataClassHandler<GameInfoData>.data.m_DayOfWeeks = -1;
+        DataClassHandler<GameInfoData>.data.SetDataDirty();
+        EngineHost.SendFocus(false);
+    }
+
+    [Fact]
+    public void SignPaysThenExtraSignAfterAdEveryWeek()
+    {
+        if (Fresh.Outside(nameof(SignTheFirstWeek))) return;
+        Play.Start();
+        Play.Until(() => Main != null);
+        Play.Tap(Main, "m_BtnSign");
+        var sign = Play.Panel<CreditSignPanel>(CreditUI.CreditSignPanel);
+        var days = sign.GetComponentsInChildren<CreditSignItemBase>();
+        Assert.True(Play.Get<GameObject>(days[0], "m_ObjToday").activeSelf);
+        Assert.False(Play.Get<GameObject>(days[0], "m_ObjSigned").activeSelf);
+        Play.Tap(sign, "m_BtnSign");
+        Play.Until(() => Reward != null);
+        Assert.Contains(">100<", Play.Text(Reward, "m_TxtMainValue"));
+        Assert.True(Play.Get<GameObject>(days[0], "m_ObjSigned").activeSelf);
+        CloseReward();
+
+        Play.Tap(sign, "m_BtnSign");
+        Play.Until(() => Play.Text(Main, "m_TxtCoins") == "金币: 600");
+        Assert.False(Play.Get<Button>(sign, "m_BtnSign").interactable);
     }
 
     [Fact]

@@ -93,12 +93,7 @@ namespace Ixberex
                 return;
             }
             CreditSignData signData = DataClassHandler<CreditLocalData>.data.signData;
-            bool isOpen = !signData.isGetDaily();
-            TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditSignChecked, isOpen, signData.signId);
-            if (isOpen)
-            {
-                TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditTaskRedPoint, true);
-            }
+            TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditSignChecked, !signData.isGetDaily(), signData.signId);
         }
     }
 }

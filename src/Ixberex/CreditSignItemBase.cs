@@ -14,13 +14,14 @@ namespace Ixberex
         public void SetView(int index)
         {
             CreditSignData signData = DataClassHandler<CreditLocalData>.data.signData;
-            // Today's day is the next one to sign, or the one signed today.
+            // Today's day is the next one to sign, or the one signed today; the views are today's week.
             int today = signData.isGetDaily() ? signData.signId - 1 : signData.signId;
+            int day = today - today % TDCreditSignTable.count + index;
             m_TxtDay.text = TDCreditLanguageTable.GetFormat("sign_day", index + 1);
             m_TxtReward.text = TDCreditSignTable.dataList[index].reward.ToString();
-            m_ObjSigned.SetActive(index < signData.signId);
-            m_ObjToday.SetActive(index == today);
-            if (index == today)
+            m_ObjSigned.SetActive(day < signData.signId);
+            m_ObjToday.SetActive(day == today);
+            if (day == today)
             {
                 TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditTaskTrigger, CreditTaskType.CheckSign);
             }

@@ -158,7 +158,8 @@ namespace CreditServerStandIn
             int n;
             if ((missionId.StartsWith("sign_") || missionId.StartsWith("level_")) && int.TryParse(missionId.Substring(missionId.IndexOf('_') + 1), out n))
             {
-                return 100 * n;
+                // A sign pays its day of the week: sign_8 pays what sign_1 pays.
+                return 100 * (missionId.StartsWith("sign_") ? (n - 1) % 7 + 1 : n);
             }
             return s_Amounts.TryGetValue(missionId, out long amount) ? amount : 0;
         }
