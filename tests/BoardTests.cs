@@ -91,10 +91,10 @@ public class BoardTests
         Play.Until(() => Play.Panel<GuidePropertyPanel>(UIID.GuidePropertyPanel) != null);
         var reward = Play.Panel<GuidePropertyPanel>(UIID.GuidePropertyPanel);
         Assert.Equal("获得500金币!", Play.Text(reward, "m_TxtMainValue"));
-        Play.Tap(reward, "m_BtnClose");
-        Play.Frames(5);
-        Assert.Null(Play.Panel<GuidePropertyPanel>(UIID.GuidePropertyPanel));
-        EngineHost.SendFocus(false);
+        Buy();
+        Play.Frames(1);
+        Assert.Null(Play.Panel<GuideWordsPanel>(UIID.GuideWordsPanel));
+        EngineHost.SendFocus(false); // leaves with the reward up
     }
 
     [Fact]
@@ -106,8 +106,10 @@ public class BoardTests
         Buy();
         Buy();
         Play.Frames(1);
-        Assert.Equal("1,2,1,,,,,,,,,", Levels);
+        Assert.Equal("1,2,1,1,,,,,,,,", Levels);
         Assert.Null(Play.Panel<GuideWordsPanel>(UIID.GuideWordsPanel));
+        Play.Frames(20);
+        Assert.Single(Records("guide_reward"));
     }
 
     [Fact]

@@ -205,13 +205,17 @@ public class RewardTests
         Play.Tap(Play.Panel<CreditSignPanel>(CreditUI.CreditSignPanel), "m_BtnSign");
         Play.Until(() => Reward != null);
         Assert.Equal("金币: 1400", Play.Text(Main, "m_TxtCoins"));
-        CloseReward();
 
         while (Shown(Main, "m_BtnBuy"))
         {
             Play.Tap(Main, "m_BtnBuy");
         }
+        // The next reward comes while the sign's is hiding: it stays up.
+        Play.Frames(35);
+        Play.Tap(Reward, "m_BtnClose");
         Play.Tap(Main, "m_BtnGasNotEnough");
+        Play.Frames(5);
+        Assert.Equal(Vector3.one, Reward.transform.localScale);
         var gas = PlayerInfoMgr.GetGasCount() + PlayerInfoMgr.GetBuyGasPrice(1);
         Assert.Contains(">" + PlayerInfoMgr.GetBuyGasPrice(1) + "<", Play.Text(Reward, "m_TxtMainValue"));
         Play.Get<Button>(Reward, "m_BtnDouble").onClick.Invoke();

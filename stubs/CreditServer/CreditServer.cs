@@ -36,7 +36,7 @@ namespace CreditServerStandIn
         }
 
         private const int Rate = 10000;
-        private const long InviteAward = 1000;
+        private const long InviteAward = 1000, InviterAward = 2000;
         private static readonly Dictionary<string, long> s_Amounts = new Dictionary<string, long>()
         {
             { "daily_videoreward", 200 }, { "daily_merge", 300 }, { "daily_buy", 300 }, { "daily_merge_30", 500 },
@@ -263,7 +263,7 @@ namespace CreditServerStandIn
                     }
                     u.invited_by = owner.id;
                     u.coin += InviteAward;
-                    owner.coin += InviteAward;
+                    owner.coin += InviterAward;
                     return Ok(new { current_coin = u.coin, award = InviteAward });
                 }
                 case "invitation/record":

@@ -35,6 +35,8 @@ namespace SydaTia.Game
             UIMgr.S.ClosePanelAsUIID(UIID.GuideWordsPanel);
             EventSystem.S.Register(CreditEventID.OnCreditMissionVerified, OnRewardVerified);
             CreditServerMgr.S.MissionSubmit("guide_reward");
+            // Finished once the reward is sent, so it is never paid twice.
+            DataClassHandler<PlayerInfoData>.data.SetGuideFinish();
         }
 
         static void OnRewardVerified(int key, params object[] args)
@@ -45,14 +47,7 @@ namespace SydaTia.Game
                 return;
             }
             EventSystem.S.UnRegister(CreditEventID.OnCreditMissionVerified, OnRewardVerified);
-            EventSystem.S.Register(EventID.OnGuidePropertyComplete, OnGuidePropertyComplete);
             UIMgr.S.OpenTopPanel(UIID.GuidePropertyPanel, null, m_Icon, reply.coin_delta);
-        }
-
-        static void OnGuidePropertyComplete(int key, params object[] args)
-        {
-            EventSystem.S.UnRegister(EventID.OnGuidePropertyComplete, OnGuidePropertyComplete);
-            DataClassHandler<PlayerInfoData>.data.SetGuideFinish();
         }
 
         // Finds a board slot through GamingPanel.FindGrid ("1": first pig, "0": last pig).

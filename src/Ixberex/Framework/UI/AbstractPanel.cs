@@ -91,6 +91,13 @@ namespace Ixberex
 
     public class AbstractAnimPanel : AbstractPanel
     {
+        // Opened again while hiding: the hide is cancelled and the panel shown whole.
+        protected override void OnPanelOpen(params object[] args)
+        {
+            transform.DOKill();
+            transform.localScale = Vector3.one;
+        }
+
         protected void HideSelfWithAnim()
         {
             transform.DOKill();
