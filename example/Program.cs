@@ -11,7 +11,8 @@ using UnityEngine.UI;
 // The example host does the engine's part: a data folder, one object with the start component, and frames in real
 // time until the game quits, the input ends or the given number of seconds has passed.
 // Usage: Example [seconds] [data folder]; typed lines: "back" presses the back key, "tap NAME" taps the top-most
-// button or toggle of that name (e.g. "tap m_ToggleAgree", "tap m_BtnTouristLogin"), "quit" ends.
+// button or toggle of that name unless it is not interactable (e.g. "tap m_ToggleAgree", "tap m_BtnTouristLogin"),
+// "quit" ends.
 public static class Program
 {
     public static void Main(string[] args)
@@ -55,11 +56,11 @@ public static class Program
     static void Tap(string name)
     {
         Selectable target = UIMgr.S.uiRoot.GetComponentsInChildren<Selectable>(false).LastOrDefault(s => s.name == name);
-        if (target is Button button)
+        if (target is Button button && button.interactable)
         {
             button.onClick.Invoke();
         }
-        else if (target is Toggle toggle)
+        else if (target is Toggle toggle && toggle.interactable)
         {
             toggle.isOn = !toggle.isOn;
         }

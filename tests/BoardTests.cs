@@ -65,8 +65,9 @@ public class BoardTests
         Play.Frames(1);
         Assert.Equal("栏位已满,请合成或回收猪猪", Toast());
         Assert.Equal(gas, Gas);
-        EngineHost.SendFocus(false);
-        AppDomain.CurrentDomain.SetData("board", Levels + gas + Play.Text(Main, "m_TxtBuyCost"));
+        Drag(0, Slot(1).gameObject); // just before quitting
+        EngineHost.SendQuit();
+        AppDomain.CurrentDomain.SetData("board", Levels + Gas + Play.Text(Main, "m_TxtBuyCost"));
     }
 
     [Fact]

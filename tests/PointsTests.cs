@@ -187,9 +187,8 @@ public class PointsTests
         Assert.Equal((200 * limit).ToString(), Data.strPt);
 
         var log = Log();
-        TMonoSingleton<CreditMgr>.S.SetShareSlogan("快乐养猪", "一起来玩", "http://share.example/pig");
         Play.Tap(main, "m_BtnShare");
-        Assert.Contains("[Share] 快乐养猪 - 一起来玩 http://share.example/pig", log.ToString());
+        Assert.Contains("[Share] 一起来养猪 - 快来和我一起合成小猪赚金币 https://ad.toutiao.com/advertiser_package/dl/YOUR_PACKAGE_ID", log.ToString());
         Assert.True(Data.isShared);
 
         Play.Tap(main, "m_BtnAchieve");

@@ -131,10 +131,12 @@ public class StartTests
         if (Fresh.Outside(nameof(SoundOffRun))) return;
         var log = Play.Log();
         Play.Start();
-        Play.Tap(Play.Panel<SplashPanel>(UIID.SplashPanel), "m_BtnClose");
+        var main = Play.Panel<MainPanel>(UIID.MainPanel);
+        var splash = Play.Panel<SplashPanel>(UIID.SplashPanel);
+        Assert.True(splash.transform.GetSiblingIndex() > main.transform.GetSiblingIndex());
+        Play.Tap(splash, "m_BtnClose");
         Assert.Contains("show view SplashMixView", log.ToString());
         Assert.Contains("hide view SplashMixView", log.ToString());
-        var main = Play.Panel<MainPanel>(UIID.MainPanel);
         Assert.False(Play.Get<Toggle>(main, "m_ToggleSound").isOn);
         Assert.False(TMonoSingleton<AudioMgr>.S.isMusicEnable);
         Assert.False(TMonoSingleton<AudioMgr>.S.isSoundEnable);
@@ -144,6 +146,13 @@ public class StartTests
         Play.Frames(3);
         Assert.Null(Play.Panel<RulePanel>(UIID.RulePanel));
         Assert.Null(Play.Panel<SplashPanel>(UIID.SplashPanel));
+        Assert.DoesNotContain("Sound: ", log.ToString());
+        Assert.Contains("Music: bgm_main (off)", log.ToString());
+
+        Play.Get<Toggle>(main, "m_ToggleSound").isOn = true;
+        Assert.EndsWith("Music: bgm_main\n", log.ToString());
+        Play.Tap(main, "m_BtnRule");
+        Assert.Contains("Sound: sound_click", log.ToString());
     }
 
     public void OtherVersions()

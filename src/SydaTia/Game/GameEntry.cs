@@ -7,7 +7,7 @@ namespace SydaTia.Game
 {
     /// <summary>
     /// The start: the component the engine starts. Loads the tables, registers the panels, builds what the scene holds
-    /// (the camera rig) and hands over to GameplayMgr.
+    /// (the camera rig), sets the share slogan and hands over to GameplayMgr.
     /// </summary>
     public class GameEntry : MonoBehaviour
     {
@@ -33,7 +33,9 @@ namespace SydaTia.Game
             cam.AddComponent<CameraShaker>();
             rig.AddComponent<GameCamMgr>();
 
-            TMonoSingleton<UIMgr>.S.OpenPanel(UIID.SplashPanel);
+            TMonoSingleton<CreditMgr>.S.SetShareSlogan(TDLanguageTable.Get("share_title"), TDLanguageTable.Get("share_desc"),
+                "https://ad.toutiao.com/advertiser_package/dl/YOUR_PACKAGE_ID");
+            TMonoSingleton<UIMgr>.S.OpenTopPanel(UIID.SplashPanel);
             TMonoSingleton<GameplayMgr>.S.InitGameplay();
         }
 

@@ -147,6 +147,13 @@ public class GameplayMgr : TMonoSingleton<GameplayMgr>
         }
     }
     
+    // Quitting saves as focus loss does.
+    protected override void OnApplicationQuit()
+    {
+        base.OnApplicationQuit();
+        TSingleton<GameDataMgr>.S.Save();
+    }
+
     private void OnGameTimeRecord(int count)
     {
         GameInfoDataMgr.SetLastPlayTime(CustomExtensions.GetTimeStamp());
