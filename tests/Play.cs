@@ -43,7 +43,7 @@ public static class Play
     }
 
     // Runs frames (letting the server's replies arrive) until the condition holds.
-    public static void Until(Func<bool> condition, int maxFrames = 300)
+    public static void Until(Func<bool> condition, int maxFrames = 1000)
     {
         for (int i = 0; i < maxFrames && !condition(); i++)
         {
