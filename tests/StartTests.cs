@@ -92,6 +92,7 @@ public class StartTests
     {
         if (Fresh.Outside()) return;
         Play.StartAsGuest();
+        var log = Play.Log();
         Back();
         TapNow(Tip<TipsBack>(), "m_BtnClose");
         Play.Frames(5);
@@ -103,6 +104,7 @@ public class StartTests
         Assert.False(EngineHost.QuitRequested);
         Play.Tap(Tip<TipsBack>(), "m_BtnOK");
         Assert.True(EngineHost.QuitRequested);
+        Assert.DoesNotContain("m_TipsMsgPanel == null", log.ToString()); // pooled tips left alone
     }
 
     [Fact]

@@ -39,6 +39,7 @@ namespace Ixberex
         void InitItems()
         {
             int index = 0;
+            m_ItemBase.gameObject.SetActive(true);
             foreach (var item in DataClassHandler<CreditLocalData>.data.achievementData.GetAchieveMap().Values)
             {
 	            GameObject obj = GameObject.Instantiate(m_ItemBase.gameObject);
@@ -49,8 +50,8 @@ namespace Ixberex
                 index++;
             }
 			
-			// The template row is hidden after cloning. The clones were instantiated while it was
-			// still active.
+			// The template row is shown while cloning and hidden after, so the clones are active on
+			// every open.
 			m_ItemBase.gameObject.SetActive(false);
 
         }

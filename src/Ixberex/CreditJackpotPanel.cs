@@ -61,12 +61,13 @@ namespace Ixberex
         }
 
         /// <summary>
-        /// Builds one row per daily task. The rows are destroyed on close and rebuilt on the next
-        /// open.
+        /// Builds one row per daily task from the template, shown while cloning and hidden after.
+        /// The rows are destroyed on close and rebuilt on the next open.
         /// </summary>
         void InitItems()
         {
             int index = 0;
+            m_ItemBase.gameObject.SetActive(true);
             foreach (var item in DataClassHandler<CreditLocalData>.data.taskData.GetDailyMap().Values)
             {
                 GameObject obj = GameObject.Instantiate(m_ItemBase.gameObject);

@@ -36,10 +36,19 @@ namespace SydaTia.Game
             {
                 CloseSelf();
             });
+        }
 
-            // This handler is registered once per pooled instance in Awake and is never
-            // unregistered here, so it also fires while the instance sits in the pool.
+        // The back key is heard only while the tip is out of the pool and not destroyed.
+        protected override void OnEnable()
+        {
+            base.OnEnable();
             TSingleton<EventSystem>.S.Register(EngineEventID.BackKeyDown, OnBackKeyDownEvent);
+        }
+
+        protected override void OnDisable()
+        {
+            base.OnDisable();
+            TSingleton<EventSystem>.S.UnRegister(EngineEventID.BackKeyDown, OnBackKeyDownEvent);
         }
 
         public override void Init(TipsMsgPanel TipsMsgPanel, params object[] parm)
