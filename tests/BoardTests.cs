@@ -34,7 +34,8 @@ public class BoardTests
 
         Drag(4, Slot(7).gameObject);
         Assert.Equal("1,1,1,1,,,,1,,,,", Levels);
-        Drag(0, Slot(1).gameObject);
+        Drag(0, Slot(1).gameObject, 0);
+        Drag(2, Slot(1).gameObject); // onto the merge still running: back
         Assert.Equal(2, (int)Data.maxLevel);
         Assert.Equal(",2,1,1,,,,1,,,,", Levels);
         Drag(1, Slot(2).gameObject);

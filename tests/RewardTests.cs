@@ -195,6 +195,7 @@ public class RewardTests
         Play.Until(() => Reward != null);
         Assert.Contains(">300<", Play.Text(Reward, "m_TxtMainValue"));
         Assert.True(Play.Get<Image[]>(Reward, "m_ImgIcons")[(int)PropertyType.Item].gameObject.activeSelf);
+        Assert.False(Shown(Reward, "m_TxtFormula")); // control mode
         string record = Play.Get<string>(Reward, "m_DoubleId");
         Play.Tap(Reward, "m_BtnDouble");
         Play.Until(() => Play.Text(Main, "m_TxtCoins") == "金币: 1300");

@@ -140,9 +140,8 @@ namespace SydaTia.Game
         {
             image.gameObject.transform.localScale = Vector3.zero;
             image.color= new Color(1, 1, 1, 0);
-            image.DOFade(1f, dur);
             var tweenSequence = DOTween.Sequence();
-            tweenSequence.Append(image.gameObject.transform.DOScale(Vector3.one, dur))
+            tweenSequence.Append(image.gameObject.transform.DOScale(Vector3.one, dur)).Join(image.DOFade(1f, dur))
                 .Append(image.DOFade(0f, dur));
             tweenSequence.SetLoops(-1).SetEase(Ease.InOutQuad).SetDelay(delay);
             return tweenSequence;

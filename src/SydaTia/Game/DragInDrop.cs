@@ -349,8 +349,8 @@ namespace SydaTia.Game
 
         /// <summary>
         /// The drop target decides the outcome. With nothing under the pointer, the item goes back.
-        /// The recycle button sells it. Another slot gets a move, merge or swap. The same slot or
-        /// any other object sends it back.
+        /// The recycle button sells it. Another slot gets a move, merge or swap. The same slot, a
+        /// locked slot (e.g. one still merging) or any other object sends it back.
         /// </summary>
         private void PointerUp(PointerEventData eventData)
         {
@@ -371,8 +371,8 @@ namespace SydaTia.Game
                     else
                     {
                         var slot = eventData.pointerEnter.GetComponent<DragnDropSlot>();
-                        // Dropping an item on its own slot counts as a cancel.
-                        if (slot != null && slot != this) // 在slot内  检查slot状态 处理数据
+                        // Dropping an item on its own slot or on a locked one counts as a cancel.
+                        if (slot != null && slot != this && !slot.isLocked) // 在slot内  检查slot状态 处理数据
                         {
                             m_Container.CheckSlotItems(this, slot);
                         }
@@ -388,7 +388,8 @@ namespace SydaTia.Game
         }
 
         /// <summary>
-        /// The lock makes presses on this slot do nothing until SetItem or DoItemBack releases it.
+        /// The lock makes presses on this slot, and drops onto it, do nothing until SetItem or
+        /// DoItemBack releases it.
         /// </summary>
         private void PointerDown(PointerEventData eventData)
         {

@@ -94,7 +94,7 @@ namespace SydaTia.Game
 
                 if (m_Type!=PropertyType.Gas)
                 {
-                    m_TxtFormula.gameObject.SetActive(true);
+                    m_TxtFormula.gameObject.SetActive(!GameplayMgr.S.IsControl);
                     UpdateFormula(0);
                 }
                 else

@@ -51,7 +51,7 @@ namespace SydaTia.Game
                 m_TxtGuide.transform.localPosition += args[3].ToString().String2Vector3();
             }
             
-            if (args.Length > 4)
+            if (args.Length > 5)
             {
                 m_ImgGuideHand.gameObject.SetActive(true);
                 IUINodeFinder fromFinder = args[4] as IUINodeFinder;
