@@ -113,8 +113,8 @@ namespace Ixberex
             {
                 if (upgrateConf.level > 2)
                 {
-                    var upgradeItemConf = PlayerInfoMgr.GetUpgradeItemData(upgrateConf.level);
-                    UIMgr.S.OpenTopPanel<UIID>(UIID.GetPropertyPanel,null,PropertyType.Item, upgradeItemConf.GetUnlockPrize(), true, data.record.mission_id, data.record.id, upgrateConf.icon);
+                    var itemData = PlayerInfoMgr.GetUpgradeItemData(upgrateConf.level);
+                    UIMgr.S.OpenTopPanel<UIID>(UIID.GetPropertyPanel,null,PropertyType.Item, itemData.GetUnlockPrize(), true, data.record.mission_id, data.record.id, upgrateConf.icon);
                 }
                 return;
             }

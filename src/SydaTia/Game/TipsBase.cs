@@ -30,7 +30,7 @@ namespace SydaTia.Game
         /// <summary>
         /// Called every frame by TipsMsgPanel while the panel is open.
         /// </summary>
-        public virtual void Trick()
+        public virtual void Tick()
         {
           
         }

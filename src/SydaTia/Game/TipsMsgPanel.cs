@@ -172,7 +172,7 @@ namespace SydaTia.Game
             {
                 for (int i = 0; i < m_TipsBase.Count; i++)
                 {
-                    m_TipsBase[i].Trick();
+                    m_TipsBase[i].Tick();
                 }
             }
             else

@@ -29,7 +29,7 @@ namespace SydaTia.Game
             }
         }
 
-        public override void Trick()
+        public override void Tick()
         {
            
         }
