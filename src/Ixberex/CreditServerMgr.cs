@@ -208,7 +208,7 @@ namespace Ixberex
                 {
                     // The server's current_coin replaces the local balance instead of adding to
                     // it, so the server value is authoritative.
-                    DataClassHandler<CreditLocalData>.data.SetPtCount((BigInteger)data.data.current_coin);
+                    DataClassHandler<CreditLocalData>.data.SetPtCount(data.data.current_coin);
 
                     TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditMissionVerified,data.data);
                 }
@@ -221,7 +221,7 @@ namespace Ixberex
             {
                 if (data.data != null)
                 {
-                    DataClassHandler<CreditLocalData>.data.SetPtCount((BigInteger)data.data.current_coin);
+                    DataClassHandler<CreditLocalData>.data.SetPtCount(data.data.current_coin);
 
                     TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditMissionDoubled, data.data);
                 }
@@ -278,7 +278,7 @@ namespace Ixberex
             {
                 if (data.data != null)
                 {
-                    DataClassHandler<CreditLocalData>.data.SetPtCount((BigInteger)data.data.current_coin);
+                    DataClassHandler<CreditLocalData>.data.SetPtCount(data.data.current_coin);
 
                     TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditWithdrawProgressed);
 
@@ -327,7 +327,7 @@ namespace Ixberex
         {
             if (IsResponeseCodeOk(data.code, data.msg) && data.data != null)
             {
-                DataClassHandler<CreditLocalData>.data.SetPtCount((BigInteger)data.data.current_coin);
+                DataClassHandler<CreditLocalData>.data.SetPtCount(data.data.current_coin);
                 TSingleton<FloatMessage>.S.ShowMsg(string.Format("成功受邀,奖励{0}金币",data.data.award));
                 TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditInviteAward);
             }

@@ -333,7 +333,7 @@ namespace SydaTia.Game
         {
             if (eventData.selectedObject != null)
             {
-                var itemPos = GameExtensions.ScreenPosition2UIPosition(GameCamMgr.S.gameplayCamera,
+                GameExtensions.ScreenPosition2UIPosition(GameCamMgr.S.gameplayCamera,
                     UIMgr.S.uiRoot.uiCamera, Input.mousePosition, eventData.selectedObject.transform, m_MoveLocalOffset);
             }
         }
@@ -408,7 +408,7 @@ namespace SydaTia.Game
                 eventData.selectedObject = m_Item.gameObject;
                 eventData.selectedObject.transform.SetAsLastSibling();
                 //修正可移动坐标
-                var itemPos = GameExtensions.ScreenPosition2UIPosition(GameCamMgr.S.gameplayCamera,
+                GameExtensions.ScreenPosition2UIPosition(GameCamMgr.S.gameplayCamera,
                     UIMgr.S.uiRoot.uiCamera, Input.mousePosition, eventData.selectedObject.transform, m_MoveLocalOffset);
             }
         }

@@ -26,8 +26,8 @@ public class DropCoinMgr : TSingleton<DropCoinMgr>
         // Spawns at x in -266..266 and y in 270..300, with a random 5..20 as the coin's value
         // argument.
         m_Coins.Add(WorldUIPanel.S.AllocateCoin(new Vector3(
-                (float)RandomHelper.Range(-266, 266),
-                (float)RandomHelper.Range(270, 300), 0f),
+                RandomHelper.Range(-266, 266),
+                RandomHelper.Range(270, 300), 0f),
                 RandomHelper.Range(5, 20)));
     }
 

@@ -40,7 +40,7 @@ namespace SydaTia.Game
         #region EventHandlers
         void OnGasUpdate(int key, params object[] args)
         {
-            m_Txtlvl.text=string.Format("当前等级: <color=#bf0a0aFF>Lv.{0} </color> {1}", DataClassHandler<PlayerInfoData>.data.maxLevel,TDLanguageTable.Get(TDUpgradeItemTable.GetLvlItem((int)DataClassHandler<PlayerInfoData>.data.maxLevel).name));
+            m_Txtlvl.text=string.Format("当前等级: <color=#bf0a0aFF>Lv.{0} </color> {1}", DataClassHandler<PlayerInfoData>.data.maxLevel,TDLanguageTable.Get(TDUpgradeItemTable.GetLvlItem(DataClassHandler<PlayerInfoData>.data.maxLevel).name));
             m_TxtCoins.text = string.Format("{0}", PlayerInfoMgr.GetGasCount().BigToShortString("",BigIntToShortHelper.ShortType.ShortLine));
             m_TxtSpeed.text = string.Format("{0}/秒",MergeMgr.S.strCurProfit);
         }

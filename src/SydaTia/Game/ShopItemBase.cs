@@ -65,7 +65,7 @@ namespace SydaTia.Game
         {
             // The row is buyable when the unlock entry for the player's highest level reaches this
             // item's level. For example, level_Buy_Cash 5 unlocks items of level 1 to 5.
-            if (TDUnlockLevelTable.GetData ((int)PlayerInfoMgr.data.maxLevel).level_Buy_Cash >= m_Conf.level)
+            if (TDUnlockLevelTable.GetData (PlayerInfoMgr.data.maxLevel).level_Buy_Cash >= m_Conf.level)
             {
                 ModifyEffect(0);
                 m_TxtBuy.text = BigIntToShortHelper.BigToShortString(PlayerInfoMgr.GetBuyGasPrice(m_Conf.level), "", BigIntToShortHelper.ShortType.ShortLine);
@@ -111,7 +111,7 @@ namespace SydaTia.Game
             TMonoSingleton<AudioMgr>.S.PlaySound(TDConstTable.QueryString(ConstType.SOUND_DEFAULT_BUTTON, ""));
             // The unlock rule is checked again at click time because the player's level may have
             // changed since the last redraw.
-            if (TDUnlockLevelTable.GetData((int)PlayerInfoMgr.data.maxLevel).level_Buy_Cash >= m_Conf.level)
+            if (TDUnlockLevelTable.GetData(PlayerInfoMgr.data.maxLevel).level_Buy_Cash >= m_Conf.level)
             {
                 m_Data?.GetHandler().ProcessGasClickAction();
                 // The price is redrawn right after buying because it depends on the purchase just
