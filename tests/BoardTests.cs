@@ -170,7 +170,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void PartsOfferedToCallersWork()
+    public void EffectsCameraTweensEntitiesAndDotsWork()
     {
         if (Fresh.Outside()) return;
         Play.Start();
